@@ -38,7 +38,7 @@ public class matrixinput : Gtk.Window
 		Build ();
 		// The constructor runs after Build, because vbox4 and fixed4 must exist before the grid
 		// and the status label are added to them.
-		t = new Table(c, r, true);
+		t = new Table(r, c, true);
 		entries = new Gtk.Entry[c,r];
 		for(uint i=0; i<c; i++) {
 			for(uint j=0; j<r; j++) {
@@ -329,8 +329,7 @@ public class matrixinput : Gtk.Window
 		this.Show ();
 		button2.Clicked += new System.EventHandler (this.reduce);
 		button3.Clicked += new System.EventHandler (this.step);
-		// Decimal approx runs when the button is pressed down, not when it is released.
-		button5.Pressed += new System.EventHandler (this.decimal_approx);
+		button5.Clicked += new System.EventHandler (this.decimal_approx);
 		button4.Clicked += new System.EventHandler (this.cancel);
 	}
 }

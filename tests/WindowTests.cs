@@ -209,5 +209,23 @@ namespace guimatrix.Tests
 			press (win, "button2");
 			Assert.AreEqual ("1 -3/2 3 -2/5 6", cells (win));
 		}
+
+		[Test]
+		public void The_grid_has_rows_by_columns_cells ()
+		{
+			Table t = field<Table> (open ("3", "2"), "t");
+			Assert.AreEqual (3, t.NRows);
+			Assert.AreEqual (2, t.NColumns);
+		}
+
+		[Test]
+		public void Decimal_approx_converts_the_cells_that_parse ()
+		{
+			matrixinput win = open ("1", "3");
+			fill (win, "1/2", "-1.25", "x");
+			press (win, "button5");
+			Assert.AreEqual ("0.5 -1.25 x", cells (win));
+			Assert.AreEqual ("Converted to decimal approx", status (win));
+		}
 	}
 }
