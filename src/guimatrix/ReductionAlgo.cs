@@ -16,9 +16,9 @@ namespace guimatrix
 		/// </summary>
 		public static output reduce_matrix (long [,,] matrix, uint rows, uint cols, bool step)
 		{
-			// Flat copies indexed row * cols + col, so rows * cols must not exceed 500000.
-			long [] his_a = new long [500000];
-			long [] his_b = new long [500000];
+			// Flat copies indexed row * cols + col.
+			long [] his_a = new long [rows * cols];
+			long [] his_b = new long [rows * cols];
 			long [,,] out_matrix = new long [rows, cols, 2];
 			output return_struct = new output ();
 			string out_step = "";
@@ -130,15 +130,15 @@ namespace guimatrix
 							for (temp_col = 0; temp_col < cols; temp_col++) {
 								temp_a = his_a [temp_row * cols + temp_col];
 								temp8 = his_b [temp_row * cols + temp_col];
-								var temp_r = (long)Math.Sqrt (temp8 * temp8);
-								if (Math.Sqrt (temp_a * temp_a) < Math.Sqrt (temp8 * temp8)) {
-									temp_r = (long)Math.Sqrt (temp_a * temp_a);
+								// Euclid's algorithm leaves the greatest common divisor in temp_r.
+								var temp_r = temp_a;
+								for (temp4 = temp8; temp4 != 0; temp_r = temp9) {
+									temp9 = temp4;
+									temp4 = temp_r % temp4;
 								}
-								for (temp4 = 1; temp4++ < Math.Sqrt (temp_r);) {
-									if (temp_a % temp4 == 0 & temp8 % temp4 == 0) {
-										temp_a /= temp4;
-										temp8 /= temp4;
-									}
+								if (temp_r != 0) {
+									temp_a /= temp_r;
+									temp8 /= temp_r;
 								}
 								if ((temp_a != 0 && temp8 != 0) && temp_a % temp8 == 0) {
 									temp_a /= temp8;
