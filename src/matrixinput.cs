@@ -55,7 +55,7 @@ public class matrixinput : Gtk.Window
 		vbox4.Add(t);
 		status = new Gtk.Label("Ready");
 		fixed4.Add(status);
-		Build ();
+		ShowAll ();
 		button2.GrabDefault();
 		entries[0,0].GrabFocus();
 	}
