@@ -79,7 +79,7 @@ public class MainWindow: Gtk.Window
 		}
 		// The new window is not stored anywhere. It shows itself from its own Build method, and
 		// GTK keeps it alive while it is open.
-		matrixinput win = new matrixinput((uint)rows, (uint)cols);
+		new matrixinput((uint)rows, (uint)cols);
 	}
 
 	protected virtual void Build ()
